@@ -1,0 +1,6 @@
+namespace LordeRix.Services
+{
+    public class PrintService
+    {
+    }
+}
