@@ -1,0 +1,8 @@
+namespace LordeRix.Controllers
+{
+    public class PrintResult
+    {
+        public bool isSuccessful;
+        public string errors;
+    }
+}
