@@ -17,7 +17,7 @@ namespace LordeRix
             Application.SetCompatibleTextRenderingDefault(false);
 
             ProgramCore.Instance.Start();
-            Application.Run(new frmFastControl());
+            var frm = new frmFastControl();
 
             #region Render options
             if (args.Length > 0)
@@ -25,10 +25,11 @@ namespace LordeRix
                 string arg = args[0];
                 if (arg == "/settings" || arg == "settings" || arg == "/s" || arg == "-s")
                 {
-                    ProgramCore.Instance.frm?.ShowAfterhide();
+                    frm.ShowAfterhide();
                 }
             }
             #endregion
+            Application.Run(frm);
         }
 
         private static void KillAllOtherInstances()
