@@ -29,6 +29,7 @@ namespace LordeRix
                 }
             }
             #endregion
+            Application.ApplicationExit += (sender, e) => frm.Tray.Dispose();
             Application.Run(frm);
         }
 
