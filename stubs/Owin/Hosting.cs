@@ -65,19 +65,27 @@ namespace Microsoft.Owin.Hosting
                 }
             }
             var response = context.Response;
-            using (var answer = invoker.SendAsync(request, CancellationToken.None).Result)
+            try
             {
-                response.StatusCode = (int)answer.StatusCode;
-                var body = answer.Content?.ReadAsByteArrayAsync().Result ?? new byte[0];
-                var headers = answer.Content == null ? answer.Headers : answer.Headers.Concat(answer.Content.Headers);
-                foreach (var header in headers.Where(h => h.Key != "Content-Length"))
+                using (var answer = invoker.SendAsync(request, CancellationToken.None).Result)
                 {
-                    response.Headers[header.Key] = string.Join(", ", header.Value);
+                    response.StatusCode = (int)answer.StatusCode;
+                    var body = answer.Content?.ReadAsByteArrayAsync().Result ?? new byte[0];
+                    var headers = answer.Content == null ? answer.Headers : answer.Headers.Concat(answer.Content.Headers);
+                    foreach (var header in headers.Where(h => h.Key != "Content-Length"))
+                    {
+                        response.Headers[header.Key] = string.Join(", ", header.Value);
+                    }
+                    response.ContentLength64 = body.Length;
+                    response.OutputStream.Write(body, 0, body.Length);
                 }
-                response.ContentLength64 = body.Length;
-                response.OutputStream.Write(body, 0, body.Length);
+                response.Close();
             }
-            response.Close();
+            catch (Exception)
+            {
+                // a client that went away must not end the program
+                response.Abort();
+            }
         }
     }
 }
