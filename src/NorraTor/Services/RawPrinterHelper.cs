@@ -69,10 +69,7 @@ namespace LordeRix.Services
             var buffer = Marshal.AllocHGlobal((int)needed);
             try
             {
-                if (!EnumPrinters(PRINTER_ENUM_LOCAL | PRINTER_ENUM_CONNECTIONS, null, 2, buffer, needed, out needed, out returned))
-                {
-                    throw new Win32Exception(Marshal.GetLastWin32Error(), $"EnumPrinters failed, Win32 error {Marshal.GetLastWin32Error()}");
-                }
+                Check(EnumPrinters(PRINTER_ENUM_LOCAL | PRINTER_ENUM_CONNECTIONS, null, 2, buffer, needed, out needed, out returned), "EnumPrinters");
                 for (int i = 0; i < returned; i++)
                 {
                     var info = Marshal.PtrToStructure<PRINTER_INFO_2>(buffer + i * Marshal.SizeOf<PRINTER_INFO_2>());
