@@ -53,7 +53,8 @@ namespace ReceiptPrintServerTest
             var png = Png(10, 3, (0, 0, Color.Black), (1, 0, Color.FromArgb(200, 200, 200)), (9, 1, Color.FromArgb(100, 100, 100)));
             var command = new PrintCommand { printerName = "Pokladna", printerId = "7", printRecordId = "rest-1", printPngImage = png };
 
-            var response = await Client.PostAsync("print", new StringContent(JsonConvert.SerializeObject(command), Encoding.UTF8, "application/json"));
+            var json = JsonConvert.SerializeObject(command);
+            var response = await Client.PostAsync("print", new StringContent(json, Encoding.UTF8, "application/json"));
             var result = JsonConvert.DeserializeObject<PrintResult>(await response.Content.ReadAsStringAsync());
 
             Assert.True(result.isSuccessful, result.errors);
@@ -62,12 +63,23 @@ namespace ReceiptPrintServerTest
             var today = DateTime.UtcNow.ToString("yyyy-MM-dd");
             Assert.Contains("printRecordId: rest-1", JsonConvert.DeserializeObject<string>(await Client.GetStringAsync("printlog?date=" + today)));
             Assert.True(File.Exists(PrintLogger.LogPath + "\\" + today + " rest-1.esc"));
+
+            // A log file that cannot be written stops neither the print nor its answer.
+            using (File.Open(Path.Combine(PrintLogger.LogPath, today + ".txt"), FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                response = await Client.PostAsync("print", new StringContent(json, Encoding.UTF8, "application/json"));
+                Assert.True(JsonConvert.DeserializeObject<PrintResult>(await response.Content.ReadAsStringAsync()).isSuccessful);
+            }
         }
 
         [Fact]
-        public async Task PrintLogOfADayWithoutLogIsEmpty()
+        public async Task PrintLogOfADayWithoutLogOrOfAPathOutsideTheLogsIsEmpty()
         {
             Assert.Equal("\"\"", await Client.GetStringAsync("printlog?date=1999-01-01"));
+
+            var outside = Path.Combine(Path.GetTempPath(), "norrator-outside-" + Guid.NewGuid());
+            File.WriteAllText(outside + ".txt", "not a log");
+            Assert.Equal("\"\"", await Client.GetStringAsync("printlog?date=" + Uri.EscapeDataString(outside)));
         }
 
         [Fact]

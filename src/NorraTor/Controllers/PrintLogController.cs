@@ -9,7 +9,7 @@ namespace LordeRix.Controllers
         // GET printlog?date=yyyy-MM-dd
         public string GetPrintLogResult(string date)
         {
-            var logPath = Path.Combine(PrintLogger.LogPath, date + ".txt");
+            var logPath = Path.Combine(PrintLogger.LogPath, Path.GetFileName(date) + ".txt");
             return File.Exists(logPath) ? File.ReadAllText(logPath) : "";
         }
     }

@@ -10,6 +10,9 @@ namespace LordeRix.Services
     public static class PrintLogger
     {
         public const string LOGS_FOLDER_NAME = "logs";
+        [ThreadStatic]
+        static bool handlingLogFailure;
+
         public static string LogPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), $"NorraTor\\{LOGS_FOLDER_NAME}");
 
         public static void Log(string line, bool addTimestamp = true)
@@ -28,7 +31,19 @@ namespace LordeRix.Services
             }
             catch (Exception ex)
             {
-                ProgramCore.Instance.HandleException(ex);
+                // HandleException logs through here again: report the failure once, not while it is reported.
+                if (!handlingLogFailure)
+                {
+                    handlingLogFailure = true;
+                    try
+                    {
+                        ProgramCore.Instance.HandleException(ex);
+                    }
+                    finally
+                    {
+                        handlingLogFailure = false;
+                    }
+                }
             }
         }
 
