@@ -1,5 +1,6 @@
 using Microsoft.Owin.Hosting;
 using System;
+using System.Configuration;
 using System.Threading.Tasks;
 using System.Web.Http;
 using System.Web.Http.Cors;
@@ -33,18 +34,24 @@ namespace LordeRix
         {
             var config = new HttpConfiguration();
 
+            // "*", or the comma-separated origins of the pages that may call the server.
+            var allowedOrigins = ConfigurationManager.AppSettings["AllowedOrigins"] ?? "*";
             var corsPolicy = new CorsPolicy()
             {
                 AllowAnyHeader = true,
                 AllowAnyMethod = true,
-                AllowAnyOrigin = true,
+                AllowAnyOrigin = allowedOrigins == "*",
                 SupportsCredentials = true
             };
+            foreach (var origin in allowedOrigins.Split(','))
+            {
+                corsPolicy.Origins.Add(origin.Trim());
+            }
             corsPolicy.ExposedHeaders.Add("x-markit-currentpage");
             corsPolicy.ExposedHeaders.Add("x-markit-totalpages");
             corsPolicy.ExposedHeaders.Add("x-markit-totalresults");
 
-            config.EnableCors(new EnableCorsAttribute("*", "*", "*"));
+            config.EnableCors(new EnableCorsAttribute(allowedOrigins, "*", "*"));
             appBuilder.UseCors(new CorsOptions
             {
                 PolicyProvider = new CorsPolicyProvider

@@ -98,6 +98,12 @@ namespace ReceiptPrintServerTest
             answer = await Client.SendAsync(get);
             Assert.Equal("http://shop.example", answer.Headers.GetValues("Access-Control-Allow-Origin").Single());
             Assert.Contains("x-markit-totalpages", answer.Headers.GetValues("Access-Control-Expose-Headers").Single());
+
+            // The test's App.config allows only its own origins.
+            get = new HttpRequestMessage(HttpMethod.Get, "printlog?date=1999-01-01");
+            get.Headers.Add("Origin", "http://other.example");
+            answer = await Client.SendAsync(get);
+            Assert.False(answer.Headers.Contains("Access-Control-Allow-Origin"));
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Owin.Cors, Microsoft.AspNet.Cors and Microsoft.AspNet.WebApi.Cors, which no
 // registry here serves. It holds only what RestApiServer calls: UseCors answers preflight requests and
-// sets the policy's headers on every response to a request with an Origin; EnableCors makes Web API add
-// the attribute's origins.
+// sets the policy's headers on every response to a request from an allowed Origin; EnableCors makes Web API
+// add Allow-Origin for the attribute's origins.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +19,7 @@ namespace System.Web.Cors
         public bool AllowAnyMethod { get; set; }
         public bool AllowAnyOrigin { get; set; }
         public bool SupportsCredentials { get; set; }
+        public IList<string> Origins { get; } = new List<string>();
         public IList<string> ExposedHeaders { get; } = new List<string>();
     }
 }
@@ -47,9 +48,10 @@ namespace System.Web.Http.Cors
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             var response = await base.SendAsync(request, cancellationToken);
-            if (request.Headers.Contains("Origin"))
+            if (request.Headers.TryGetValues("Origin", out var origins)
+                && (attribute.Origins == "*" || attribute.Origins.Split(',').Select(o => o.Trim()).Contains(origins.First())))
             {
-                response.Headers.TryAddWithoutValidation("Access-Control-Allow-Origin", attribute.Origins);
+                response.Headers.TryAddWithoutValidation("Access-Control-Allow-Origin", attribute.Origins == "*" ? "*" : origins.First());
             }
             return response;
         }
@@ -91,7 +93,7 @@ namespace Microsoft.Owin.Cors
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             var policy = await options.PolicyProvider.PolicyResolver(request);
-            if (!request.Headers.TryGetValues("Origin", out var origins) || !policy.AllowAnyOrigin)
+            if (!request.Headers.TryGetValues("Origin", out var origins) || !(policy.AllowAnyOrigin || policy.Origins.Contains(origins.First())))
             {
                 return await base.SendAsync(request, cancellationToken);
             }
