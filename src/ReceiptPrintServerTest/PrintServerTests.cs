@@ -53,8 +53,7 @@ namespace ReceiptPrintServerTest
             var png = Png(10, 3, (0, 0, Color.Black), (1, 0, Color.FromArgb(200, 200, 200)), (9, 1, Color.FromArgb(100, 100, 100)));
             var command = new PrintCommand { printerName = "Pokladna", printerId = "7", printRecordId = "rest-1", printPngImage = png };
 
-            var json = JsonConvert.SerializeObject(command);
-            var response = await Client.PostAsync("print", new StringContent(json, Encoding.UTF8, "application/json"));
+            var response = await Client.PostAsync("print", new StringContent(JsonConvert.SerializeObject(command), Encoding.UTF8, "application/json"));
             var result = JsonConvert.DeserializeObject<PrintResult>(await response.Content.ReadAsStringAsync());
 
             Assert.True(result.isSuccessful, result.errors);
@@ -64,12 +63,15 @@ namespace ReceiptPrintServerTest
             Assert.Contains("printRecordId: rest-1", JsonConvert.DeserializeObject<string>(await Client.GetStringAsync("printlog?date=" + today)));
             Assert.True(File.Exists(PrintLogger.LogPath + "\\" + today + " rest-1.esc"));
 
-            // A log file that cannot be written stops neither the print nor its answer.
+            // A log file that cannot be written, or a record id with a slash, stops neither the print nor its answer.
+            command.printRecordId = "2026/rest-2";
             using (File.Open(Path.Combine(PrintLogger.LogPath, today + ".txt"), FileMode.Open, FileAccess.Read, FileShare.None))
             {
-                response = await Client.PostAsync("print", new StringContent(json, Encoding.UTF8, "application/json"));
-                Assert.True(JsonConvert.DeserializeObject<PrintResult>(await response.Content.ReadAsStringAsync()).isSuccessful);
+                response = await Client.PostAsync("print", new StringContent(JsonConvert.SerializeObject(command), Encoding.UTF8, "application/json"));
+                result = JsonConvert.DeserializeObject<PrintResult>(await response.Content.ReadAsStringAsync());
+                Assert.True(result.isSuccessful, result.errors);
             }
+            Assert.True(File.Exists(PrintLogger.LogPath + "\\" + today + " rest-2.esc"));
         }
 
         [Fact]

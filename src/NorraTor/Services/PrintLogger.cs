@@ -64,8 +64,8 @@ namespace LordeRix.Services
         public static void LogPrintDetail(byte[] printPngImage, byte[] escByteArr, string printRecordId)
         {
             var logFileName = DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            File.WriteAllBytes(LogPath + "\\" + logFileName + " " + printRecordId + ".png", printPngImage);
-            File.WriteAllBytes(LogPath + "\\" + logFileName + " " + printRecordId + ".esc", escByteArr);
+            File.WriteAllBytes(LogPath + "\\" + logFileName + " " + Path.GetFileName(printRecordId) + ".png", printPngImage);
+            File.WriteAllBytes(LogPath + "\\" + logFileName + " " + Path.GetFileName(printRecordId) + ".esc", escByteArr);
         }
 
         public static void LogPrinters(RawPrinterHelper.Printers printers)
