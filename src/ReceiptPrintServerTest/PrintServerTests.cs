@@ -63,15 +63,16 @@ namespace ReceiptPrintServerTest
             Assert.Contains("printRecordId: rest-1", JsonConvert.DeserializeObject<string>(await Client.GetStringAsync("printlog?date=" + today)));
             Assert.True(File.Exists(PrintLogger.LogPath + "\\" + today + " rest-1.esc"));
 
-            // A log file that cannot be written, or a record id with a slash, stops neither the print nor its answer.
+            // Log files that cannot be written, or a record id with a slash, stop neither the print nor its answer.
             command.printRecordId = "2026/rest-2";
             using (File.Open(Path.Combine(PrintLogger.LogPath, today + ".txt"), FileMode.Open, FileAccess.Read, FileShare.None))
+            using (File.Open(PrintLogger.LogPath + "\\" + today + " rest-2.esc", FileMode.OpenOrCreate, FileAccess.Read, FileShare.None))
             {
                 response = await Client.PostAsync("print", new StringContent(JsonConvert.SerializeObject(command), Encoding.UTF8, "application/json"));
                 result = JsonConvert.DeserializeObject<PrintResult>(await response.Content.ReadAsStringAsync());
                 Assert.True(result.isSuccessful, result.errors);
             }
-            Assert.True(File.Exists(PrintLogger.LogPath + "\\" + today + " rest-2.esc"));
+            Assert.True(File.Exists(PrintLogger.LogPath + "\\" + today + " rest-2.png"));
         }
 
         [Fact]

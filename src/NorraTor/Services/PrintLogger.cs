@@ -64,8 +64,15 @@ namespace LordeRix.Services
         public static void LogPrintDetail(byte[] printPngImage, byte[] escByteArr, string printRecordId)
         {
             var logFileName = DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            File.WriteAllBytes(LogPath + "\\" + logFileName + " " + Path.GetFileName(printRecordId) + ".png", printPngImage);
-            File.WriteAllBytes(LogPath + "\\" + logFileName + " " + Path.GetFileName(printRecordId) + ".esc", escByteArr);
+            try
+            {
+                File.WriteAllBytes(LogPath + "\\" + logFileName + " " + Path.GetFileName(printRecordId) + ".png", printPngImage);
+                File.WriteAllBytes(LogPath + "\\" + logFileName + " " + Path.GetFileName(printRecordId) + ".esc", escByteArr);
+            }
+            catch (Exception ex)
+            {
+                ProgramCore.Instance.HandleException(ex);
+            }
         }
 
         public static void LogPrinters(RawPrinterHelper.Printers printers)
