@@ -15,7 +15,7 @@ namespace LordeRix
     {
         public const int PosPrinterSplicePngHeight = 2000;
         public const string NorraTorDisplayedName = "NorraTor";
-        public const string ZenvovexUpdaterExeName = "NorraTorUpdater";
+        public const string NorraTorUpdaterExeName = "NorraTorUpdater";
 
         public frmFastControl frm;
         public RestApiServer restApiServer;
@@ -77,7 +77,7 @@ namespace LordeRix
 
         public void Update()
         {
-            string updaterPath = Path.Combine(Application.StartupPath, "NorraTorUpdater.exe");
+            string updaterPath = Path.Combine(Application.StartupPath, NorraTorUpdaterExeName + ".exe");
             if (File.Exists(updaterPath))
             {
                 ProcessStartInfo updaterInfo = new ProcessStartInfo(updaterPath);
