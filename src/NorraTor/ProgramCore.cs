@@ -200,10 +200,10 @@ namespace LordeRix
         {
             if (applicationExeDateStamp == null)
             {
-                var localWriteTimeUtc = new FileInfo(Application.ExecutablePath);
+                var exeFileInfo = new FileInfo(Application.ExecutablePath);
                 var currentDate = DateTime.Now;
                 var dateDiffByOffset = currentDate - currentDate.ToUniversalTime();
-                applicationExeDateStamp = (localWriteTimeUtc.LastWriteTimeUtc + dateDiffByOffset).ToString("yyyy.MM.dd-HH:mm");
+                applicationExeDateStamp = (exeFileInfo.LastWriteTimeUtc + dateDiffByOffset).ToString("yyyy.MM.dd-HH:mm");
             }
             return applicationExeDateStamp;
         }

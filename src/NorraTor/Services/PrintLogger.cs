@@ -18,9 +18,9 @@ namespace LordeRix.Services
         public static void Log(string line, bool addTimestamp = true)
         {
             var logFileName = DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            var dateStamp = DateTime.UtcNow.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+            var timeStamp = DateTime.UtcNow.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
             var logPath = Path.Combine(LogPath, logFileName + ".txt");
-            var printLogLine = (addTimestamp ? dateStamp + " " : "") + line + Environment.NewLine;
+            var printLogLine = (addTimestamp ? timeStamp + " " : "") + line + Environment.NewLine;
             if (!Directory.Exists(LogPath))
             {
                 Directory.CreateDirectory(LogPath);
