@@ -112,7 +112,7 @@ namespace LordeRix
             if (frm != null && frm.txtLog != null)
             {
                 var timeStamp = DateTime.UtcNow.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
-                frm.txtLog.Invoke(new System.Windows.Forms.MethodInvoker(() =>
+                frm.txtLog.Invoke(new MethodInvoker(() =>
                 {
                     frm.txtLog.AppendText(timeStamp + " " + message + Environment.NewLine);
                 }));
@@ -132,7 +132,7 @@ namespace LordeRix
         {
             var dlg = new OpenFileDialog();
             dlg.Filter = "PNG (*.png)|*.png";
-            if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            if (dlg.ShowDialog() != DialogResult.OK)
             {
                 return;
             }
@@ -158,7 +158,7 @@ namespace LordeRix
             }
             catch (Exception e)
             {
-                System.Windows.Forms.MessageBox.Show("Nastala chyba při spuštění programu. " + process.StartInfo.FileName);
+                MessageBox.Show("Nastala chyba při spuštění programu. " + process.StartInfo.FileName);
             }
         }
 
